@@ -19,10 +19,11 @@ namespace QAMARI.Controllers
         private readonly string ServiceId = "00000000-0000-0000-0000-000000000000";
         private readonly string AddSubscriptionFromAPI = "http://203.0.113.10:81/SubscriptionLog/CreatefromAPI";
         HttpClient client = new HttpClient();
-        public IVRController(ILogger<HomeController> logger, IUserService userService)
+        public IVRController(ILogger<HomeController> logger, IUserService userService, IConfiguration configuration)
         {
             _logger = logger;
             _userService = userService;
+            AddSubscriptionFromAPI = configuration["AddSubscriptionFromAPI"] ?? AddSubscriptionFromAPI;
         }
 
         [HttpGet("notifi")]

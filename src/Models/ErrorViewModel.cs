@@ -1,0 +1,7 @@
+namespace QAMARI.Models
+{
+    public class ErrorViewModel
+    {
+        public string? RequestId { get; set; }
+    }
+}
