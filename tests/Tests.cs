@@ -77,7 +77,8 @@ namespace QAMARI.Tests
             foreach (string msisdn in new[] { "0912345678", "912345678", "%2B249912345678", "00249912345678", "+249912345678", "%20249912345678%20" })
                 (await client.GetAsync($"/IVR/notifi?MSISDN={msisdn}&STATUS=NEW")).EnsureSuccessStatusCode();
 
-            Assert.False(Assert.Single(Users(app), u => u.Phone == "249912345678").Status);
+            var user = Assert.Single(Users(app));
+            Assert.Equal(("249912345678", false), (user.Phone, user.Status));
             Assert.Empty(posts);
         }
 
