@@ -103,6 +103,7 @@ namespace QAMARI.Tests
             Assert.Contains("<h1>QAMARI</h1>", await client.GetStringAsync("/"));
             Assert.Contains("<h1>Privacy Policy</h1>", await client.GetStringAsync("/Home/Privacy"));
             var error = await client.GetAsync("/Home/Error");
+            error.EnsureSuccessStatusCode();
             Assert.Matches("Request ID: <code>.+</code>", await error.Content.ReadAsStringAsync());
             Assert.True(error.Headers.CacheControl.NoStore);
         }
