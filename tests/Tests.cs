@@ -90,7 +90,7 @@ namespace QAMARI.Tests
             var response = await app.CreateClient().GetAsync("/IVR/notifi?MSISDN=0912345678&STATUS=ACT-SB");
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
-            Assert.Contains("refused", JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("message").GetString());
+            Assert.Equal("An unexpected error occurred.", JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("message").GetString());
             Assert.False(Assert.Single(Users(app)).Status);
         }
 

@@ -18,7 +18,7 @@ namespace QAMARI.Controllers
         private readonly ILogger<HomeController> _logger;
         private readonly string ServiceId = "00000000-0000-0000-0000-000000000000";
         private readonly string AddSubscriptionFromAPI = "http://203.0.113.10:81/SubscriptionLog/CreatefromAPI";
-        HttpClient client = new HttpClient();
+        static readonly HttpClient client = new HttpClient();
         public IVRController(ILogger<HomeController> logger, IUserService userService, IConfiguration configuration)
         {
             _logger = logger;
@@ -64,7 +64,7 @@ namespace QAMARI.Controllers
                 SubscriberPhone = phone,
                 Status = status
             };
-            _ = await client.PostAsJsonAsync(AddSubscriptionFromAPI, request);
+            (await client.PostAsJsonAsync(AddSubscriptionFromAPI, request)).Dispose();
         }
     }
 }

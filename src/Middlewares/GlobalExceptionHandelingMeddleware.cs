@@ -21,7 +21,7 @@ namespace QAMARI.Middlewares
             {
                 var problemDetails = new
                 {
-                    message = error.Message + " \n " + error.InnerException
+                    message = "An unexpected error occurred."
                 };
 
                 context.Response.StatusCode = StatusCodes.Status500InternalServerError;
